@@ -158,13 +158,11 @@ namespace TorbeTro
 
 					DataTable dt_data = GetTable("SELECT * FROM [data$]" + sqlWhere, conn);
 					dt_data = shuffleTable(dt_data);
-					// With no matching rows this becomes 0. The loop then adds nothing and the
-					// load still returns true.
 					if(dt_data.Rows.Count < numQuestions)
 						numQuestions = dt_data.Rows.Count;
 
                     // 2 questions minimal
-                    if (numQuestions == 1)
+                    if (numQuestions < 2)
                     {
                         System.Windows.Forms.MessageBox.Show("Sorry, the quiz must have more than one question.  Please load the quiz again", "Not enough questions for full quiz", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                         return false;
