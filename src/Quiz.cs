@@ -71,6 +71,7 @@ namespace TorbeTro
 		}
         public void ReloadQuiz(QuizHolder qh)
         {
+            this.questions.Clear();
             this.LoadFromExcel(QuizFilename, null);
             qh.LoadQuiz(this);
         }

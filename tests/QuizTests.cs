@@ -27,12 +27,22 @@ namespace TorbeTro.Tests
 			return quiz;
 		}
 
+		/// <summary>
+		/// Shows the main window with the quiz loaded, as File > Open Quiz... does
+		/// </summary>
+		public static QuizHolder Show(Quiz quiz)
+		{
+			QuizHolder holder = new QuizHolder();
+			holder.Show();
+			holder.LoadQuiz(quiz);
+			return holder;
+		}
+
 		[Fact]
 		public void OpensTheChosenCategoryIntoTheWindow()
 		{
 			Quiz quiz = Open(1, -1, "3", "100");
-			QuizHolder holder = new QuizHolder();
-			holder.LoadQuiz(quiz);
+			QuizHolder holder = Show(quiz);
 			Assert.Equal("General Knowledge Quiz", holder.lblTitle.Text);
 			Assert.Equal(3, quiz.questions.Count);
 			foreach(Question q in quiz.questions)
@@ -48,6 +58,71 @@ namespace TorbeTro.Tests
 			Assert.Equal(2, quiz.questions.Count);
 			foreach(Question q in quiz.questions)
 				Assert.True(q.category == 1 && q.difficulty == 1);
+		}
+
+		[Fact]
+		public void AWrongTryCostsPointsAndTheRightOneAnswers()
+		{
+			QuizHolder holder = Show(Open(0, -1, "2", "120"));
+			Question q = (Question)holder.quiz.questions[0];
+			int wrong = q.correct == 1 ? 1 : 0;
+			holder.rbAnswers[wrong].PerformClick();
+			Assert.Equal(1, q.Attempts());
+			Assert.False(q.IsAnswered());
+			holder.rbAnswers[q.correct - 1].PerformClick();
+			holder.rbAnswers[wrong].PerformClick();
+			Assert.True(q.IsAnswered());
+			Assert.Equal(1, q.Attempts());
+			Assert.Equal(2, q.average_tries);
+			// 60 points, less a third of them (or all of them with two answers) for the wrong try
+			double earned = q.answers.Count == 2 ? 0 : 40;
+			Assert.Equal(new double[] {earned, 60}, holder.quiz.GetScore());
+			Assert.Equal("Score: " + earned + " of 60", holder.lblScore.Text);
+		}
+
+		[Fact]
+		public void FinishingShowsTheRankOfTheScoreReached()
+		{
+			QuizHolder holder = Show(Open(0, -1, "2", "120"));
+			Question first = (Question)holder.quiz.questions[0];
+			// Every wrong answer before the right one leaves 0 of the question's 60 points
+			for(int i = 1; i <= first.answers.Count; i++)
+				holder.rbAnswers[(first.correct - 1 + i) % first.answers.Count].PerformClick();
+			holder.btnNext.PerformClick();
+			Question second = (Question)holder.quiz.questions[1];
+			holder.rbAnswers[second.correct - 1].PerformClick();
+			Assert.False(holder.quiz.completed);
+			holder.btnNext.PerformClick();
+			Assert.True(holder.quiz.completed);
+			Assert.False(holder.btnNext.Enabled);
+			Assert.Contains("60 of 120", holder.lblQuestion.Text);
+			// 50% is exactly the Score of Apprentice, between Beginner's 0 and Master's 80
+			Assert.Equal("Rank: Apprentice", holder.lblScore.Text);
+		}
+
+		[Fact]
+		public void RestartReloadsTheSameChoicesWithoutTheDialog()
+		{
+			Quiz quiz = Open(1, -1, "3", "100");
+			int shown = 0;
+			quiz.dlgOptions.VisibleChanged += delegate
+			{
+				if(quiz.dlgOptions.Visible)
+				{
+					shown++;
+					quiz.dlgOptions.btnOK.PerformClick();
+				}
+			};
+			QuizHolder holder = Show(quiz);
+			holder.rbAnswers[((Question)quiz.questions[0]).correct - 1].PerformClick();
+			holder.btnNext.PerformClick();
+			holder.menuRestart.PerformClick();
+			Assert.Equal(0, shown);
+			Assert.Equal(3, quiz.questions.Count);
+			Assert.Equal(0, quiz.progress);
+			Assert.Equal(new double[] {0, 0}, quiz.GetScore());
+			foreach(Question q in quiz.questions)
+				Assert.Equal(2, q.category);
 		}
 	}
 }
