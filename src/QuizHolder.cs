@@ -16,7 +16,13 @@ namespace TorbeTro
 		public RadioButton[] rbAnswers = new RadioButton[4];
 		public Label lblScore = new Label();
 		public Button btnNext = new Button();
-		public MenuItem menuRestart;
+		public MenuItem menuRestart, menuPrint;
+		public StatusBar statusBar = new StatusBar();
+
+		/// <summary>
+		/// One printer for the window's life, so its page handler is hooked once
+		/// </summary>
+		public QuizPrinter printer = new QuizPrinter();
 
 		public QuizHolder()
 		{
@@ -27,7 +33,9 @@ namespace TorbeTro
 			MenuItem menuFile = new MenuItem("&File");
 			menuFile.MenuItems.Add("&Open Quiz...", new EventHandler(this.menuOpen_Click));
 			menuRestart = menuFile.MenuItems.Add("&Restart Quiz", new EventHandler(this.menuRestart_Click));
-			menuRestart.Enabled = false;
+			menuFile.MenuItems.Add("Page Set&up...", new EventHandler(this.menuPageSetup_Click));
+			menuPrint = menuFile.MenuItems.Add("&Print Results...", new EventHandler(this.menuPrint_Click));
+			menuRestart.Enabled = menuPrint.Enabled = false;
 			menuFile.MenuItems.Add("E&xit", new EventHandler(this.menuExit_Click));
 			this.Menu = new MainMenu(new MenuItem[] {menuFile});
 
@@ -39,7 +47,8 @@ namespace TorbeTro
 			btnNext.SetBounds(400, 230, 90, 28);
 			btnNext.Enabled = false;
 			btnNext.Click += new EventHandler(this.btnNext_Click);
-			this.Controls.AddRange(new Control[] {lblTitle, lblQuestion, lblScore, btnNext});
+			statusBar.Text = "Printer: " + printer.getPrinterName();
+			this.Controls.AddRange(new Control[] {lblTitle, lblQuestion, lblScore, btnNext, statusBar});
 			for(int i = 0; i < rbAnswers.Length; i++)
 			{
 				rbAnswers[i] = new RadioButton();
@@ -66,7 +75,7 @@ namespace TorbeTro
 			q.completed = false;
 			this.Text = q.title;
 			lblTitle.Text = q.title;
-			menuRestart.Enabled = true;
+			menuRestart.Enabled = menuPrint.Enabled = true;
 			btnNext.Enabled = true;
 			ShowQuestion();
 		}
@@ -155,6 +164,15 @@ namespace TorbeTro
 		{
 			quiz.restarted = true;
 			quiz.ReloadQuiz(this);
+		}
+		private void menuPageSetup_Click(object sender, EventArgs e)
+		{
+			printer.Settings();
+		}
+		private void menuPrint_Click(object sender, EventArgs e)
+		{
+			printer.PrintQuiz(quiz);
+			statusBar.Text = "Printer: " + printer.getPrinterName();
 		}
 		private void menuExit_Click(object sender, EventArgs e)
 		{

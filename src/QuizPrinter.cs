@@ -158,6 +158,13 @@ namespace TorbeTro
                 this.curX = this.pe.MarginBounds.X;
 
                 Graphics g = pe.Graphics;
+                // Mono places and sizes text on a printer in points, while shapes follow the page unit
+                // (hundredths of an inch): in points scaled to hundredths of an inch both agree.
+                if (sender is PrintDocument && Type.GetType("Mono.Runtime") != null)
+                {
+                    g.PageUnit = GraphicsUnit.Point;
+                    g.ScaleTransform(0.72f, 0.72f);
+                }
                 this.pSize = 14;
                 this.pStyle = "b";
                 // Overrides the 25 set in the constructor.

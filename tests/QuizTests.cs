@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using TorbeTro;
 using Xunit;
@@ -123,6 +125,34 @@ namespace TorbeTro.Tests
 			Assert.Equal(new double[] {0, 0}, quiz.GetScore());
 			foreach(Question q in quiz.questions)
 				Assert.Equal(2, q.category);
+		}
+
+		[Fact]
+		public void PrintsTheTitleTheDateAndEachQuestionWithItsAnswer()
+		{
+			QuizPrinter printer = new QuizPrinter();
+			printer.theQuiz = Open(1, -1, "3", "100");
+			string errorLog = "c:\\kansched_error.txt";
+			File.Delete(errorLog);
+			Bitmap page = new Bitmap(700, 450);
+			Graphics g = Graphics.FromImage(page);
+			g.Clear(Color.White);
+			printer.printDoc_PrintPage(printer, new PrintPageEventArgs(g, new Rectangle(25, 25, 650, 400), new Rectangle(0, 0, 700, 450), new PageSettings()));
+			Assert.False(File.Exists(errorLog));
+			// Lines of dark text from top to bottom: the title, the date, then a question and its
+			// answer for each of the three questions
+			int lines = 0;
+			bool inLine = false;
+			for(int y = 0; y < page.Height; y++)
+			{
+				bool ink = false;
+				for(int x = 0; x < page.Width && !ink; x++)
+					ink = page.GetPixel(x, y).GetBrightness() < 0.3;
+				if(ink && !inLine)
+					lines++;
+				inLine = ink;
+			}
+			Assert.Equal(8, lines);
 		}
 	}
 }
