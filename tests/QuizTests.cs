@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using TorbeTro;
 using Xunit;
 
 namespace TorbeTro.Tests
