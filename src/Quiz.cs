@@ -71,9 +71,8 @@ namespace TorbeTro
 		}
         public void ReloadQuiz(QuizHolder qh)
         {
-            this.questions.Clear();
-            this.LoadFromExcel(QuizFilename, null);
-            qh.LoadQuiz(this);
+            if (this.LoadFromExcel(QuizFilename, null))
+                qh.LoadQuiz(this);
         }
 
 		/// <summary>
@@ -120,13 +119,16 @@ namespace TorbeTro
                 {
                     drOptions = dlgOptions.ShowDialog();                  
                     
-                    sqlCategories = dlgOptions.SQLCategory();
-                    sqlDifficulty = dlgOptions.SQLDifficulty();
-                    // Non-numeric text or a value outside the Int16 range throws and ends in the
-                    // error message below.
-                    numQuestions = Convert.ToInt16(dlgOptions.txtTotalQuestions.Text);
-                    maxPoints = Convert.ToInt16(dlgOptions.txtTotalPoints.Text);
-                    InfoArray = dlgOptions.GetInformationArray();
+                    if (drOptions == DialogResult.OK)
+                    {
+                        sqlCategories = dlgOptions.SQLCategory();
+                        sqlDifficulty = dlgOptions.SQLDifficulty();
+                        // Non-numeric text or a value outside the Int16 range throws and ends in the
+                        // error message below.
+                        numQuestions = Convert.ToInt16(dlgOptions.txtTotalQuestions.Text);
+                        maxPoints = Convert.ToInt16(dlgOptions.txtTotalPoints.Text);
+                        InfoArray = dlgOptions.GetInformationArray();
+                    }
                 }
 				if(drOptions == DialogResult.OK)
 				{
@@ -166,9 +168,12 @@ namespace TorbeTro
                     if (numQuestions < 2)
                     {
                         System.Windows.Forms.MessageBox.Show("Sorry, the quiz must have more than one question.  Please load the quiz again", "Not enough questions for full quiz", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                        conn.Close();
                         return false;
                     }
 
+					// A second load into this quiz replaces the questions of the first.
+					questions.Clear();
 					// Rows with an empty Question are skipped and not replaced, so fewer than
 					// numQuestions questions can be added.
 					for(int i = 0; i < numQuestions; i++)
@@ -223,7 +228,8 @@ namespace TorbeTro
 			catch (Exception ex)
             {
                 MessageBox.Show("Error opening the Excel quiz file.  Please make sure this file is in the proper format for the QuizMaster" + ex.ToString(), "Error Opening Excel File", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                
+                if (this.conn != null)
+                    this.conn.Close();
                 return false;
             }
 		}
@@ -289,8 +295,8 @@ namespace TorbeTro
             int remove;
             for (int i = 0; i < shuffleIterations; i++)
             {
-                // An empty table gives Next a max below its min, which throws.
-                remove = r.Next(0, inputTable.Rows.Count - 1);
+                // Any row, the last one too. An empty table has no row to move, which throws.
+                remove = r.Next(0, inputTable.Rows.Count);
                 // The row is appended before the original is removed, so the index still points at
                 // the row being copied.
                 inputTable.Rows.Add(inputTable.Rows[remove].ItemArray);
@@ -305,9 +311,9 @@ namespace TorbeTro
 			{
 				ArrayList rankitem = new ArrayList();
 				DataRow dr = dt.Rows[i];
-				// Every row adds one entry, empty when this test fails, so the result always has
-				// as many entries as the sheet has rows.
-				if(dr["Rank"] != (object)"")
+				// Every row adds one entry, empty when the Rank cell is blank, so the result always
+				// has as many entries as the sheet has rows.
+				if(dr["Rank"].ToString() != "")
 				{
 					// Score comes first in each entry and Rank second.
 					rankitem.Add(dr["Score"]);

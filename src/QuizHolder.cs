@@ -98,7 +98,8 @@ namespace TorbeTro
 		}
 
 		/// <summary>
-		/// Returns the rank of the highest Score not above the percentage, or "" below them all
+		/// Returns the rank of the highest Score not above the percentage, or "" below them all.
+		/// The empty entries of blank rank rows are skipped.
 		/// </summary>
 		private string GetRank(double percent)
 		{
@@ -106,6 +107,8 @@ namespace TorbeTro
 			double best = double.MinValue;
 			foreach(ArrayList rankitem in quiz.Ranks)
 			{
+				if(rankitem.Count == 0)
+					continue;
 				double score = Convert.ToDouble(rankitem[0]);
 				if(score <= percent && score >= best)
 				{
@@ -153,7 +156,8 @@ namespace TorbeTro
 				rb.Visible = false;
 			double[] score = quiz.GetScore();
 			lblQuestion.Text = "Quiz completed. Final score: " + Math.Round(score[0], 1) + " of " + score[1];
-			lblScore.Text = "Rank: " + GetRank(score[0] * 100 / score[1]);
+			// The rank goes by the score as shown, so thirds that add up to 49.999... count as 50
+			lblScore.Text = "Rank: " + GetRank(Math.Round(score[0], 1) * 100 / score[1]);
 		}
 
 		private void menuOpen_Click(object sender, EventArgs e)

@@ -26,6 +26,11 @@ namespace TorbeTro
 
         public Quiz theQuiz;
 
+        /// <summary>
+        /// The question that the next page starts with
+        /// </summary>
+        private int nextQuestion;
+
         public QuizPrinter()
 		{
 
@@ -36,9 +41,10 @@ namespace TorbeTro
             this.pgSettings.Margins.Bottom = 50;
             this.pgSettings.Margins.Left = 50;
             this.pgSettings.Margins.Right = 50;
-            // The same PageSettings object that Settings() hands to the dialog, so margins chosen
-            // there apply to printing.
+            // The same PageSettings and PrinterSettings objects that Settings() hands to the dialog,
+            // so the margins and the printer chosen there apply to printing.
             this.printDoc.DefaultPageSettings = pgSettings;
+            this.printDoc.PrinterSettings = printSettings;
 		}
 		public string getPrinterName()
         {
@@ -56,6 +62,7 @@ namespace TorbeTro
 		public bool PrintQuiz(Quiz q)
         {
             this.theQuiz = q;
+            this.nextQuestion = 0;
             PrintDialog pDialog = new PrintDialog();
             pDialog.Document = this.printDoc;
             if (pDialog.ShowDialog() == DialogResult.OK)
@@ -118,7 +125,7 @@ namespace TorbeTro
             }
 
             // Text wraps within this width, measured from the current X.
-            int maxWidth = this.pe.MarginBounds.Width - Convert.ToInt16(this.curX);
+            int maxWidth = this.pe.MarginBounds.Right - Convert.ToInt16(this.curX);
             SizeF measure = pe.Graphics.MeasureString(text, theFont, maxWidth);
 
             PointF textLoc;
@@ -132,21 +139,22 @@ namespace TorbeTro
 
             // Moves down only when the text wrapped to two or more lines. Otherwise the caller
             // calls NextY.
-            if (measure.Height >= Convert.ToDouble(theFont.Height*2))
+            if (measure.Height > pe.Graphics.MeasureString(text, theFont).Height)
                 this.NextY();
 
             // Style applies to one Write only, while size and colour persist.
             pStyle = "";
+            theFont.Dispose();
         }
         private void Box(Brush theBrush)
         {
             // The band is pSize + 5 high and drawn before the text so the text lands on top. It
             // does not move the cursor.
-            this.pe.Graphics.FillRectangle(theBrush, this.curX, this.curY, this.pe.MarginBounds.Width - this.curX, this.pSize + 5);
+            this.pe.Graphics.FillRectangle(theBrush, this.curX, this.curY, this.pe.MarginBounds.Right - this.curX, this.pSize + 5);
         }
         /// <summary>
-        /// Everything is drawn in this single call. HasMorePages is never set, so output is one
-        /// page.
+        /// Draws one page: the title, the date and the questions from nextQuestion on that fit.
+        /// HasMorePages asks for another page for the rest.
         /// </summary>
         public void printDoc_PrintPage(object sender, PrintPageEventArgs e)
         {
@@ -159,10 +167,12 @@ namespace TorbeTro
 
                 Graphics g = pe.Graphics;
                 // Mono places and sizes text on a printer in points, while shapes follow the page unit
-                // (hundredths of an inch): in points scaled to hundredths of an inch both agree.
+                // (hundredths of an inch): in points scaled to hundredths of an inch both agree. Each
+                // page gets the previous page's Graphics, so the scale is set afresh.
                 if (sender is PrintDocument && Type.GetType("Mono.Runtime") != null)
                 {
                     g.PageUnit = GraphicsUnit.Point;
+                    g.ResetTransform();
                     g.ScaleTransform(0.72f, 0.72f);
                 }
                 this.pSize = 14;
@@ -177,7 +187,7 @@ namespace TorbeTro
                 this.NextY();
                 this.Write("Here are your quiz results from " + DateTime.Now.ToString("M/d/yyyy"));
                 this.NextY();
-                for (int i = 0; i < this.theQuiz.questions.Count; i++)
+                for (int i = this.nextQuestion; i < this.theQuiz.questions.Count; i++)
                 {
                     Question q = (Question)this.theQuiz.questions[i];
                     // correct is 1-based. An out-of-range value throws and lands in the log below.
@@ -203,6 +213,14 @@ namespace TorbeTro
                     this.NextY();
                     this.NextY();
 
+                    // The next question starts a new page when its line and its answer's would
+                    // pass the bottom margin.
+                    if (i + 1 < this.theQuiz.questions.Count && this.curY + 2 * this.curYInc > this.pe.MarginBounds.Bottom)
+                    {
+                        this.nextQuestion = i + 1;
+                        e.HasMorePages = true;
+                        break;
+                    }
                 }
             }
             catch (Exception ex)

@@ -84,19 +84,20 @@ namespace TorbeTro.Tests
 		[Fact]
 		public void FinishingShowsTheRankOfTheScoreReached()
 		{
-			QuizHolder holder = Show(Open(0, -1, "2", "120"));
-			Question first = (Question)holder.quiz.questions[0];
-			// Every wrong answer before the right one leaves 0 of the question's 60 points
-			for(int i = 1; i <= first.answers.Count; i++)
-				holder.rbAnswers[(first.correct - 1 + i) % first.answers.Count].PerformClick();
-			holder.btnNext.PerformClick();
-			Question second = (Question)holder.quiz.questions[1];
-			holder.rbAnswers[second.correct - 1].PerformClick();
-			Assert.False(holder.quiz.completed);
-			holder.btnNext.PerformClick();
+			QuizHolder holder = Show(Open(2, -1, "2", "100"));
+			// Two wrong tries leave a third of the first question's 50 points, and one wrong try two
+			// thirds of the second's
+			for(int n = 0; n < 2; n++)
+			{
+				Question q = (Question)holder.quiz.questions[n];
+				Assert.False(holder.quiz.completed);
+				for(int i = 2 - n; i >= 0; i--)
+					holder.rbAnswers[(q.correct - 1 + i) % 4].PerformClick();
+				holder.btnNext.PerformClick();
+			}
 			Assert.True(holder.quiz.completed);
 			Assert.False(holder.btnNext.Enabled);
-			Assert.Contains("60 of 120", holder.lblQuestion.Text);
+			Assert.Contains("50 of 100", holder.lblQuestion.Text);
 			// 50% is exactly the Score of Apprentice, between Beginner's 0 and Master's 80
 			Assert.Equal("Rank: Apprentice", holder.lblScore.Text);
 		}
@@ -126,20 +127,18 @@ namespace TorbeTro.Tests
 				Assert.Equal(2, q.category);
 		}
 
-		[Fact]
-		public void PrintsTheTitleTheDateAndEachQuestionWithItsAnswer()
+		/// <summary>
+		/// Prints the next page onto a white bitmap and counts the lines of dark text on it, from
+		/// top to bottom
+		/// </summary>
+		public static int PrintPage(QuizPrinter printer, int height, out bool hasMorePages)
 		{
-			QuizPrinter printer = new QuizPrinter();
-			printer.theQuiz = Open(1, -1, "3", "100");
-			string errorLog = "c:\\kansched_error.txt";
-			File.Delete(errorLog);
-			Bitmap page = new Bitmap(700, 450);
+			Bitmap page = new Bitmap(700, height);
 			Graphics g = Graphics.FromImage(page);
 			g.Clear(Color.White);
-			printer.printDoc_PrintPage(printer, new PrintPageEventArgs(g, new Rectangle(25, 25, 650, 400), new Rectangle(0, 0, 700, 450), new PageSettings()));
-			Assert.False(File.Exists(errorLog));
-			// Lines of dark text from top to bottom: the title, the date, then a question and its
-			// answer for each of the three questions
+			PrintPageEventArgs e = new PrintPageEventArgs(g, new Rectangle(25, 25, 650, height - 50), new Rectangle(0, 0, 700, height), new PageSettings());
+			printer.printDoc_PrintPage(printer, e);
+			hasMorePages = e.HasMorePages;
 			int lines = 0;
 			bool inLine = false;
 			for(int y = 0; y < page.Height; y++)
@@ -151,7 +150,37 @@ namespace TorbeTro.Tests
 					lines++;
 				inLine = ink;
 			}
-			Assert.Equal(8, lines);
+			return lines;
+		}
+
+		[Fact]
+		public void PrintsTheTitleTheDateAndEachQuestionWithItsAnswer()
+		{
+			QuizPrinter printer = new QuizPrinter();
+			printer.theQuiz = Open(1, -1, "3", "100");
+			((Question)printer.theQuiz.questions[0]).question = "Which of these, all of them known to most people from their school days, is the right answer to this question?";
+			string errorLog = "c:\\kansched_error.txt";
+			File.Delete(errorLog);
+			bool more;
+			// The title, the date, then a question and its answer for each of the three questions,
+			// the first question wrapped onto a second line above its answer
+			Assert.Equal(9, PrintPage(printer, 450, out more));
+			Assert.False(more);
+			Assert.False(File.Exists(errorLog));
+		}
+
+		[Fact]
+		public void QuestionsPastTheBottomMarginGoOnTheNextPage()
+		{
+			QuizPrinter printer = new QuizPrinter();
+			printer.theQuiz = Open(1, -1, "3", "100");
+			bool more;
+			// Each page has the title and the date; two questions fit on the first, the third goes on
+			// the second
+			Assert.Equal(6, PrintPage(printer, 280, out more));
+			Assert.True(more);
+			Assert.Equal(4, PrintPage(printer, 280, out more));
+			Assert.False(more);
 		}
 	}
 }
