@@ -155,9 +155,10 @@ namespace TorbeTro
 			foreach(RadioButton rb in rbAnswers)
 				rb.Visible = false;
 			double[] score = quiz.GetScore();
-			lblQuestion.Text = "Quiz completed. Final score: " + Math.Round(score[0], 1) + " of " + score[1];
 			// The rank goes by the score as shown, so thirds that add up to 49.999... count as 50
-			lblScore.Text = "Rank: " + GetRank(Math.Round(score[0], 1) * 100 / score[1]);
+			double shown = Math.Round(score[0], 1);
+			lblQuestion.Text = "Quiz completed. Final score: " + shown + " of " + score[1];
+			lblScore.Text = "Rank: " + GetRank(shown * 100 / score[1]);
 		}
 
 		private void menuOpen_Click(object sender, EventArgs e)
