@@ -405,7 +405,7 @@ namespace TorbeTro
 		public double Score()
 		{
 			//Get the amount per wrong answer
-			double per_question = this.maxscore / (double)(this.answers.Count - 1);
+			double per_question = this.maxscore / (this.answers.Count - 1);
 			return this.maxscore - (this.Attempts()*per_question);
 		}
 		public void SetRadioButton(RadioButton rb, int index)
